@@ -268,6 +268,7 @@ namespace GarvoVo.DigitalAudio
 					this._WaveformDataStreamBitDepth = bitDepth;
 					this._WaveformDataStreamOffset = startOffset;
 					this._WaveformDataStreamLength = numSamplesInStream;
+					this._WaveformData = null;
 					this.CreateWaveformImageThreaded();
 					break;
 				default:
@@ -546,13 +547,13 @@ namespace GarvoVo.DigitalAudio
 								//ensure that this is NOT an odd number
 								positionCorrect++;
 							}
-							inStreamFile.Seek(positionCorrect * 2, SeekOrigin.Begin);
+							inStreamFile.Seek(this._WaveformDataStreamOffset + positionCorrect, SeekOrigin.Begin);
 						}
 						else
 						{
 							currentSample = (short)((inStream.ReadByte() << 8) - 32768);
 							currentLocation = (float)Math.Min((this._WaveformDataStreamLength - 1), (currentLocation + sampleInterval));
-							inStreamFile.Seek((long)currentLocation, SeekOrigin.Begin);
+							inStreamFile.Seek(this._WaveformDataStreamOffset + (long)currentLocation, SeekOrigin.Begin);
 						}
 						samples.Add(currentSample);
 					}
@@ -569,7 +570,7 @@ namespace GarvoVo.DigitalAudio
 				//filled.
 
 				//data array position counter
-				float sampleInterval = (float)((float)this._WaveformDataStreamLength / (float)width);
+				float sampleInterval = (float)((float)sampleCount / (float)width);
 				float sampleCounter = 0;
 				short currentSample = 0;
 

@@ -265,10 +265,10 @@ namespace TheSoundOfHerWings
             // values that can range across the entire spectrum
             this._WFBackgroundColour = this.ValidateHexNum(this.txtWFBackgroundColour, "Waveform Background", this._WFBackgroundColour);
             this._WFGridColour = this.ValidateHexNum(this.txtWFGridColour, "Waveform Grid", this._WFGridColour);
-            this._WFXAxisColour = this.ValidateHexNum(this.txtWFXAxisColour, "Waveform Background", this._WFXAxisColour);
-            this._WFWaveformColour = this.ValidateHexNum(this.txtWFWaveformColour, "Waveform Background", this._WFWaveformColour);
-            this._WFWaveformMedianColour = this.ValidateHexNum(this.txtWFWaveformMedianColour, "Waveform Background", this._WFWaveformMedianColour);
-            this._WFCursorColour = this.ValidateHexNum(this.txtWFCursorColour, "Waveform Background", this._WFCursorColour);
+            this._WFXAxisColour = this.ValidateHexNum(this.txtWFXAxisColour, "Waveform X-Axis", this._WFXAxisColour);
+            this._WFWaveformColour = this.ValidateHexNum(this.txtWFWaveformColour, "Waveform Min/Max", this._WFWaveformColour);
+            this._WFWaveformMedianColour = this.ValidateHexNum(this.txtWFWaveformMedianColour, "Waveform Median", this._WFWaveformMedianColour);
+            this._WFCursorColour = this.ValidateHexNum(this.txtWFCursorColour, "Playback Cursor", this._WFCursorColour);
 
             int tmpLoopIterations = this.ValidateDecNum(this.txtLoopIterations, "Loop Iterations", this._LoopIterations);
             if(tmpLoopIterations > 0)
