@@ -263,6 +263,12 @@ namespace GarvoVo.DigitalAudio
 			{
 				case 8:
 				case 16:
+					//Stop drawing the prior stream before its data are cleared
+					if (this._DrawThread != null && this._DrawThread.IsAlive)
+					{
+						this._DrawThread.Abort();
+						this._DrawThread.Join();
+					}
 					this._WaveformDataStreamPath = inStreamPath;
 					this._WaveformDataStreamSampleRate = sampleRate;
 					this._WaveformDataStreamBitDepth = bitDepth;
