@@ -91,6 +91,8 @@ namespace TheSoundOfHerWings
         private void mnuToolsPreferences_Click(object sender, EventArgs e)
         {
             this._Preferences.ShowDialog(this);
+            // Mono enables the owner again only when a dialog closes, and frmPreferences hides itself
+            this.Enabled = true;
             if (this._Preferences.Result == frmPreferences.PrefsResult.Save)
             {
                 this.ApplyPreferences();
