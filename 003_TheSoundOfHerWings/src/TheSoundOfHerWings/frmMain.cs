@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Text;
@@ -14,7 +13,6 @@ namespace TheSoundOfHerWings
     {
         protected SoundClipContainerFile _SoundFile;
         protected frmPreferences _Preferences;
-        private IContainer components;
         private MenuStrip mnuMain;
         private ToolStripMenuItem mnuFile;
         private ToolStripMenuItem mnuFileOpen;
@@ -214,19 +212,6 @@ namespace TheSoundOfHerWings
             this.wfdDisplay.WaveformMedianColour = Color.FromArgb(this._Preferences.WFWaveformMedianColour);
             this.wfdDisplay.CursorColour = Color.FromArgb(this._Preferences.WFCursorColour);
             this.wfdDisplay.RedrawWaveformImage();
-        }
-
-        /// <summary>
-        /// Clean up any resources being used.
-        /// </summary>
-        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
         }
 
         /// <summary>
