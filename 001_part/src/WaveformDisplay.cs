@@ -264,11 +264,7 @@ namespace GarvoVo.DigitalAudio
 				case 8:
 				case 16:
 					//Stop drawing the prior stream before its data are cleared
-					if (this._DrawThread != null && this._DrawThread.IsAlive)
-					{
-						this._DrawThread.Abort();
-						this._DrawThread.Join();
-					}
+					this.StopDrawThread();
 					this._WaveformDataStreamPath = inStreamPath;
 					this._WaveformDataStreamSampleRate = sampleRate;
 					this._WaveformDataStreamBitDepth = bitDepth;
@@ -295,20 +291,29 @@ namespace GarvoVo.DigitalAudio
 		/// </summary>
 		protected void CreateWaveformImageThreaded()
 		{
-			//If we're overwriting a prior desired drawing operation, kill the thread.
-			if (this._DrawThread != null)
-			{
-				if (this._DrawThread.IsAlive)
-				{
-					this._DrawThread.Abort();
-				}
-			}
+			this.StopDrawThread();
 			this._DrawThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.CreateWaveformImage));
 			this._DrawThread.Start();
 			
 			this._Timer = new System.Windows.Forms.Timer();
 			this._Timer.Tick += new System.EventHandler(this._Timer_Tick);
 			this._Timer.Start();
+		}
+		
+		/// <summary>
+		/// Stops the maintained drawing thread, and waits for it to end
+		/// </summary>
+		protected void StopDrawThread()
+		{
+			//If we're overwriting a prior desired drawing operation, kill the thread.
+			if (this._DrawThread != null)
+			{
+				if (this._DrawThread.IsAlive)
+				{
+					this._DrawThread.Abort();
+					this._DrawThread.Join();
+				}
+			}
 		}
 		
 		private void _Timer_Tick(object sender, EventArgs e)
