@@ -53,24 +53,27 @@ namespace TheSoundOfHerWings.Tests
         }
 
         [Fact]
-        public void MonolithicFileSplitsAtLongRunsOfZeroesOnly()
+        public void MonolithicFileSplitsAtLongRunsOfZeroesOnlyAndItsLastClipEndsAtItsZeroesOrTheFileEnd()
         {
             byte[] sound = Enumerable.Repeat((byte)0x11, 300).ToArray();
-            byte[] data = sound
-                .Concat(new byte[200])
-                .Concat(sound.Take(200)).Concat(new byte[100]).Concat(sound.Take(200))
-                .Concat(new byte[200]).ToArray();
-            string path = TestFiles.NewPath("monolithic.raw");
-            File.WriteAllBytes(path, data);
-
-            using (SR1PCMonolithicAudioFile file = new SR1PCMonolithicAudioFile(path, 1))
+            foreach (int trailingZeroes in new[] { 200, 0 })
             {
-                file.LoadFile();
-                file.LoadClipData();
+                byte[] data = sound
+                    .Concat(new byte[200])
+                    .Concat(sound.Take(200)).Concat(new byte[100]).Concat(sound.Take(200))
+                    .Concat(new byte[trailingZeroes]).ToArray();
+                string path = TestFiles.NewPath("monolithic.raw");
+                File.WriteAllBytes(path, data);
 
-                Assert.Equal(new long[] { 0, 500 }, file.SoundClips.Select(c => c.Offset));
-                Assert.Equal(new long[] { 500, 500 }, file.SoundClips.Select(c => c.Length));
-                Assert.Equal(data.Skip(500).Take(500), File.ReadAllBytes(file.SoundClips[1].WAVFile.TempFilePath).Skip(44));
+                using (SR1PCMonolithicAudioFile file = new SR1PCMonolithicAudioFile(path, 1))
+                {
+                    file.LoadFile();
+                    file.LoadClipData();
+
+                    Assert.Equal(new long[] { 0, 500 }, file.SoundClips.Select(c => c.Offset));
+                    Assert.Equal(new long[] { 500, 500 }, file.SoundClips.Select(c => c.Length));
+                    Assert.Equal(data.Skip(500).Take(500), File.ReadAllBytes(file.SoundClips[1].WAVFile.TempFilePath).Skip(44));
+                }
             }
         }
 

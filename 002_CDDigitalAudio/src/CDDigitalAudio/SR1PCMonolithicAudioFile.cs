@@ -119,7 +119,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                 // at the end of the clip.  We still consider this the end of a clip, so we'll
                 // just fudge the values.
                 consecutiveZeroes = 0;
-                zeroBytesFoundAt = numDataBytes;
+                zeroBytesFoundAt = inputFileSize;
                 // Make sure Zero Bytes starts at an even offset
                 if((zeroBytesFoundAt % 2) == 1){
                     zeroBytesFoundAt++;
