@@ -1,5 +1,7 @@
+using System;
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using GarvoVo.DigitalAudio;
 using Xunit;
@@ -34,6 +36,24 @@ namespace TheSoundOfHerWings.Tests
                 Assert.Contains("Type: Soul Reaver (PC) Sound Collection", details);
                 Assert.Contains("Sample Rate: 11025 Hz", details);
                 Assert.Contains("Loop 01: Start: 10 End: 90", details);
+            }
+        }
+
+        [Fact]
+        public void OpeningAFileThatIsNotARiffWavEndsInItsMessageAndAGoodWavOpensAfterIt()
+        {
+            using (frmMain form = new frmMain())
+            {
+                string junk = TestFiles.NewPath("junk.wav");
+                File.WriteAllBytes(junk, new byte[] { (byte)'J', (byte)'U', (byte)'N', (byte)'K' }.Concat(new byte[60]).ToArray());
+
+                Exception error = Assert.ThrowsAny<Exception>(() => form.OpenFile(junk, 4));
+                Assert.Equal("Data format unrecognized. Stream does not begin with 'RIFF' header.", error.Message);
+                Assert.Empty(Find<ListBox>(form, "lstClips").Items);
+
+                form.OpenFile(TestFiles.Wav(8000, TestFiles.Tone(100, 3000)), 4);
+                TestFiles.WaitForDrawing(Find<WaveformDisplay>(form, "wfdDisplay"));
+                Assert.EndsWith("clip", (string)Assert.Single(Find<ListBox>(form, "lstClips").Items));
             }
         }
 

@@ -16,7 +16,15 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
         public override void LoadFileData(){
             FileStream inputFile = new FileStream(_ParentSoundClipContainerFile.Path, FileMode.Open, FileAccess.Read);
             inputFile.Seek(_Offset, SeekOrigin.Begin);
-            _WAVFile = WAVFile.FromStreamHeaderOnly(inputFile);
+            try{
+                _WAVFile = WAVFile.FromStreamHeaderOnly(inputFile);
+            }
+            catch(Exception ex){
+                inputFile.Close();
+                _ErrorOccurred = true;
+                _LastErrorMessage = ex.Message;
+                return;
+            }
             Thread t = new Thread(new ParameterizedThreadStart(this._WAVFile.ReadDataThreaded));
             t.Start(inputFile);
 

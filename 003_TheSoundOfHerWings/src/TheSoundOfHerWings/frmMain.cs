@@ -6,6 +6,7 @@ using System.Text;
 using System.Windows.Forms;
 using GarvoVo.DigitalAudio;
 using GarvoVo.RaltaLor.CDDigitalAudio;
+using GarvoVo.Shared;
 
 namespace TheSoundOfHerWings
 {
@@ -166,6 +167,13 @@ namespace TheSoundOfHerWings
             }
             soundFile.LoadFile();
             soundFile.LoadClipData();
+            foreach (SoundClip clip in soundFile.SoundClips)
+            {
+                if (clip.ErrorOccurred)
+                {
+                    throw new InvalidFileFormatException(clip.LastErrorMessage);
+                }
+            }
             this._SoundFile = soundFile;
 
             foreach (SoundClip clip in soundFile.SoundClips)
