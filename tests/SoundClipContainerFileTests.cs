@@ -62,7 +62,7 @@ namespace TheSoundOfHerWings.Tests
                     .Concat(new byte[200])
                     .Concat(sound.Take(200)).Concat(new byte[100]).Concat(sound.Take(200))
                     .Concat(new byte[trailingZeroes]).ToArray();
-                string path = TestFiles.NewPath("monolithic.raw");
+                string path = TestFiles.NewPath(trailingZeroes > 0 ? "monolithic.raw" : "monolithic");
                 File.WriteAllBytes(path, data);
 
                 using (SR1PCMonolithicAudioFile file = new SR1PCMonolithicAudioFile(path, 1))
@@ -72,6 +72,7 @@ namespace TheSoundOfHerWings.Tests
 
                     Assert.Equal(new long[] { 0, 500 }, file.SoundClips.Select(c => c.Offset));
                     Assert.Equal(new long[] { 500, 500 }, file.SoundClips.Select(c => c.Length));
+                    Assert.EndsWith("monolithic-0001", file.SoundClips[1].Name);
                     Assert.Equal(data.Skip(500).Take(500), File.ReadAllBytes(file.SoundClips[1].WAVFile.TempFilePath).Skip(44));
                 }
             }

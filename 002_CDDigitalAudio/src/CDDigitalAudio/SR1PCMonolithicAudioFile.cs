@@ -72,6 +72,8 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                         }
                         else{
                             s = ScanState.FoundZeroes;
+                            // The byte that ends the zeroes is where the next clip begins
+                            goto case ScanState.FoundZeroes;
                         }
                         break;
                     case ScanState.FoundZeroes:
@@ -142,7 +144,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             // full filename
             string fileNameAndExt = folders[folders.GetUpperBound(0)];
             // chop off extension
-            string fileName = fileNameAndExt.Substring(0,fileNameAndExt.LastIndexOf('.'));
+            string fileName = fileNameAndExt.LastIndexOf('.') < 0 ? fileNameAndExt : fileNameAndExt.Substring(0,fileNameAndExt.LastIndexOf('.'));
 
             _SoundClips = new SoundClip[clipsFound.Count];
             int j=0;

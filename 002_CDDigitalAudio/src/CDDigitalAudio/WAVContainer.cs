@@ -17,7 +17,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             // full filename
             string fileNameAndExt = folders[folders.GetUpperBound(0)];
 
-            _SoundClips[0] = new WAVClip(fileNameAndExt.Substring(0,fileNameAndExt.LastIndexOf('.')),this, 0);
+            _SoundClips[0] = new WAVClip(fileNameAndExt.LastIndexOf('.') < 0 ? fileNameAndExt : fileNameAndExt.Substring(0,fileNameAndExt.LastIndexOf('.')),this, 0);
         }
 
         protected override Hashtable GetSubclassInfo()

@@ -22,47 +22,51 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             // full filename
             string fileNameAndExt = folders[folders.GetUpperBound(0)];
             // chop off extension
-            string fileName = fileNameAndExt.Substring(0,fileNameAndExt.LastIndexOf('.'));
+            string fileName = fileNameAndExt.LastIndexOf('.') < 0 ? fileNameAndExt : fileNameAndExt.Substring(0,fileNameAndExt.LastIndexOf('.'));
 
             BinaryReader ip = new BinaryReader(inputFile);
 
-            // Header
-            uint fileHeader = ip.ReadUInt32();
-            if(fileHeader != 1632652614u){
-                throw new InvalidFileFormatException("The file does not have the 'FMPa' header");
-            }
-            // unknown
-            ip.ReadUInt32();
-            // number of files
-            uint declaredFiles = ip.ReadUInt32();
-            // each clip needs at least its 8-byte extra header after the 0x10-byte file header
-            if(declaredFiles > (inputFileSize - 0x10) / 8){
-                throw new InvalidFileFormatException("The file is too short for the number of clips in its header");
-            }
-            int numFiles = (int)declaredFiles;
-            // unknown
-            ip.ReadUInt32();
+            try{
+                // Header
+                uint fileHeader = ip.ReadUInt32();
+                if(fileHeader != 1632652614u){
+                    throw new InvalidFileFormatException("The file does not have the 'FMPa' header");
+                }
+                // unknown
+                ip.ReadUInt32();
+                // number of files
+                uint declaredFiles = ip.ReadUInt32();
+                // each clip needs at least its 8-byte extra header after the 0x10-byte file header
+                if(declaredFiles > (inputFileSize - 0x10) / 8){
+                    throw new InvalidFileFormatException("The file is too short for the number of clips in its header");
+                }
+                int numFiles = (int)declaredFiles;
+                // unknown
+                ip.ReadUInt32();
 
-            // Data starts at 0x10
-            offsetInInput = 0x10;
-            offsetInInputOfNextFile = 0x10;
-            // starting to create the files now
-            _SoundClips = new SoundClip[numFiles];
+                // Data starts at 0x10
+                offsetInInput = 0x10;
+                offsetInInputOfNextFile = 0x10;
+                // starting to create the files now
+                _SoundClips = new SoundClip[numFiles];
 
-            for(int i=0; i<numFiles; i++){
-                // Go ahead an move 20 from the first position of the next file
-                offsetInInputOfNextFile += 0x14;
-                inputFile.Seek(offsetInInputOfNextFile, SeekOrigin.Begin);
-                // Check the extra header
-                long nextFileLength = ip.ReadUInt32() - 4; // -4 means ignore the first four bytes we just read
-                uint sampleRate = ip.ReadUInt32();
-                offsetInInput = inputFile.Position;
-                _SoundClips[i] = new SR1PCPMFClip(fileName + string.Format("-{0:0000}",i), this, offsetInInput, nextFileLength, sampleRate);
-                offsetInInputOfNextFile = offsetInInput + nextFileLength;
+                for(int i=0; i<numFiles; i++){
+                    // Go ahead an move 20 from the first position of the next file
+                    offsetInInputOfNextFile += 0x14;
+                    inputFile.Seek(offsetInInputOfNextFile, SeekOrigin.Begin);
+                    // Check the extra header
+                    long nextFileLength = ip.ReadUInt32() - 4; // -4 means ignore the first four bytes we just read
+                    uint sampleRate = ip.ReadUInt32();
+                    offsetInInput = inputFile.Position;
+                    _SoundClips[i] = new SR1PCPMFClip(fileName + string.Format("-{0:0000}",i), this, offsetInInput, nextFileLength, sampleRate);
+                    offsetInInputOfNextFile = offsetInInput + nextFileLength;
+                }
             }
-            // Close the input and output files
-            ip.Close();
-            inputFile.Close();
+            finally{
+                // Close the input and output files
+                ip.Close();
+                inputFile.Close();
+            }
 
             _IOPercent = 1;
         }

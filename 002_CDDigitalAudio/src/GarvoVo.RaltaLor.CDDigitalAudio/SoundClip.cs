@@ -227,9 +227,10 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
         {
             _ErrorOccurred = false;
             _LastErrorMessage = "";
+            FileStream outFile = null;
             try
             {
-                FileStream outFile = new FileStream(outPath, FileMode.Create, FileAccess.Write);
+                outFile = new FileStream(outPath, FileMode.Create, FileAccess.Write);
                 _WAVFile.WriteData(outFile);
                 outFile.Close();
             }
@@ -237,6 +238,17 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             {
                 _ErrorOccurred = true;
                 _LastErrorMessage = ex.Message;
+                if(outFile != null)
+                {
+                    // Closing writes what is left again, which fails again on a full disk, but it still releases the file
+                    try
+                    {
+                        outFile.Close();
+                    }
+                    catch(IOException)
+                    {
+                    }
+                }
                 return;
             }
         }
