@@ -1,4 +1,8 @@
+using System;
+using System.Drawing;
 using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
 using GarvoVo.DigitalAudio;
 using Xunit;
 
@@ -34,6 +38,31 @@ namespace TheSoundOfHerWings.Tests
                 ShowsTone(display, 5000, 3000);
                 ShowsTone(display, 5000, 8000);
             }
+        }
+
+        [Fact]
+        public void ShrinkingToNoAreaDrawsNothingUntilItGrowsAndPaintsAndRedrawsKeepOneTimerAndReleaseTheLastPicture()
+        {
+            WaveformDisplay display = new WaveformDisplay();
+            ShowsTone(display, 5000, 3000);
+            Timer timer = (Timer)TestFiles.Field(display, "_Timer");
+
+            display.Height = 0;
+            TestFiles.WaitForDrawing(display);
+            Assert.False(display.IsDrawing);
+            display.Height = 80;
+            TestFiles.WaitForDrawing(display);
+            Assert.Equal(80, ((Bitmap)TestFiles.Field(display, "_WaveformImage")).Height);
+            Assert.Same(timer, TestFiles.Field(display, "_Timer"));
+
+            MethodInfo onPaint = typeof(WaveformDisplay).GetMethod("OnPaint", BindingFlags.NonPublic | BindingFlags.Instance);
+            onPaint.Invoke(display, new object[] { null });
+            Image firstPicture = ((PictureBox)display.Controls[0]).Image;
+            onPaint.Invoke(display, new object[] { null });
+            Assert.Throws<ArgumentException>(() => firstPicture.Width);
+
+            display.Dispose();
+            Assert.False(timer.Enabled);
         }
     }
 }

@@ -186,11 +186,11 @@ namespace GarvoVo.DigitalAudio
 			WAVFile waveData;
 			if (bitsPerSample == 8)
 			{
-				waveData = new WAVFile(numChannels, sampleRate, bitsPerSample, (subChunk2Size / numChannels));
+				waveData = new WAVFile(numChannels, sampleRate, bitsPerSample, (numChannels == 0 ? 0 : subChunk2Size / numChannels));
 			}
 			else if (bitsPerSample == 16)
 			{
-				waveData = new WAVFile(numChannels, sampleRate, bitsPerSample, (subChunk2Size / 2 / numChannels));
+				waveData = new WAVFile(numChannels, sampleRate, bitsPerSample, (numChannels == 0 ? 0 : subChunk2Size / 2 / numChannels));
 			}
 			else
 			{
@@ -200,14 +200,17 @@ namespace GarvoVo.DigitalAudio
 			//Check the values
 			if (waveData.ByteRate != byteRate)
 			{
+				waveData.Dispose();
 				throw new UnexpectedParameterValueException("ByteRate mismatch. Header: " + byteRate.ToString() + ", Calculated: " + waveData.ByteRate.ToString());
 			}
 			if (waveData.BlockAlign != blockAlign)
 			{
+				waveData.Dispose();
 				throw new UnexpectedParameterValueException("BlockAlign mismatch. Header: " + blockAlign.ToString() + ", Calculated: " + waveData.BlockAlign.ToString());
 			}
 			if (waveData.SubChunk2Size != subChunk2Size)
 			{
+				waveData.Dispose();
 				throw new UnexpectedParameterValueException("SubChunk2Size mismatch. Header: " + subChunk2Size.ToString() + ", Calculated: " + waveData.SubChunk2Size.ToString());
 			}
 
@@ -348,6 +351,12 @@ namespace GarvoVo.DigitalAudio
 				byteCount++;
 			} while (!streamError);
 
+			//Pad the data out to an even number of bytes, as the chunk size counts
+			if (waveformLength % 2 == 1)
+			{
+				waveformOutFileStream.WriteByte(0);
+			}
+
 			//Close
 			waveformOutFileStream.Close();
 			this._IOPercent = 1;
@@ -403,7 +412,7 @@ namespace GarvoVo.DigitalAudio
 		protected byte GetNthByte(ushort inUShort, int byteNumber)
 		{
 			//Do the same thing as the other overloaded method.
-			uint shiftedLeft = ((uint)inUShort) << ((8 * byteNumber));
+			uint shiftedLeft = ((uint)inUShort) << (16 + (8 * byteNumber));
 			uint shiftedRight = shiftedLeft >> 24;
 			return (byte)shiftedRight;
 		}

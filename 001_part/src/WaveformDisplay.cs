@@ -292,11 +292,19 @@ namespace GarvoVo.DigitalAudio
 		protected void CreateWaveformImageThreaded()
 		{
 			this.StopDrawThread();
+			//A control with no area (in a minimized window) has nothing to draw until it is resized again
+			if (this.Width == 0 || this.Height == 0)
+			{
+				return;
+			}
 			this._DrawThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.CreateWaveformImage));
 			this._DrawThread.Start();
 			
-			this._Timer = new System.Windows.Forms.Timer();
-			this._Timer.Tick += new System.EventHandler(this._Timer_Tick);
+			if (this._Timer == null)
+			{
+				this._Timer = new System.Windows.Forms.Timer(this.components);
+				this._Timer.Tick += new System.EventHandler(this._Timer_Tick);
+			}
 			this._Timer.Start();
 		}
 		
@@ -360,8 +368,11 @@ namespace GarvoVo.DigitalAudio
 					this.DrawWaveformImage(g);
 				}
 			}
-			this._IsDrawing = false;
+			g.Dispose();
+			Bitmap priorImage = this._WaveformImage;
 			this._WaveformImage = image;
+			this._IsDrawing = false;
+			priorImage.Dispose();
 		}
 
 		/// <summary>
@@ -518,108 +529,115 @@ namespace GarvoVo.DigitalAudio
 			inStreamFile.Seek(this._WaveformDataStreamOffset, System.IO.SeekOrigin.Begin);
 			BinaryReader inStream = new BinaryReader(inStreamFile);
 
-			//Get the number of samples in the stream
-			long sampleCount = this._WaveformDataStreamLength / (this._WaveformDataStreamBitDepth / 8);
-
-			//Progress increment for each point of the data array
-			double progressInterval = 1d / width;
-			if (width < sampleCount)
+			try
 			{
-				//Data drawing width is smaller than the number of samples available, so I'll need to do
-				//some down sampling. I can use Interpolation and/or multiple samples to smooth the 
-				//finished image.
-				int sampleDensity = (int)(sampleCount/width);
-				if (sampleDensity > this._OversamplingRate)
-				{
-					//Somewhat arbitrary cap to how much oversampling I'll do.
-					sampleDensity = this._OversamplingRate;
-				}
-				float sampleInterval = (float)sampleCount / (width * ((float)sampleCount / (float)width));
-				float sampleIntervalScalar = (float)sampleCount / (float)width;
-				float currentLocation = 0;
-				for (int i=0; i<width; i++)
-				{
-					currentLocation = i * sampleIntervalScalar;
+				//Get the number of samples in the stream
+				long sampleCount = this._WaveformDataStreamLength / (this._WaveformDataStreamBitDepth / 8);
 
-					//incremental progress indicator
-					this._Progress = progressInterval * i;
-
-					ArrayList samples = new ArrayList();
-					for (int j=0; j<sampleDensity; j++)
+				//Progress increment for each point of the data array
+				double progressInterval = 1d / width;
+				if (width < sampleCount)
+				{
+					//Data drawing width is smaller than the number of samples available, so I'll need to do
+					//some down sampling. I can use Interpolation and/or multiple samples to smooth the 
+					//finished image.
+					int sampleDensity = (int)(sampleCount/width);
+					if (sampleDensity > this._OversamplingRate)
 					{
-						short currentSample = 0;
-						if (this._WaveformDataStreamBitDepth == 16)
-						{
-							currentSample = inStream.ReadInt16();
-							currentLocation = (float)Math.Min((this._WaveformDataStreamLength - 2), (currentLocation + sampleInterval));
-							int positionCorrect = (int)(currentLocation * 2);
-							if ((positionCorrect % 2) == 1)
-							{
-								//ensure that this is NOT an odd number
-								positionCorrect++;
-							}
-							inStreamFile.Seek(this._WaveformDataStreamOffset + positionCorrect, SeekOrigin.Begin);
-						}
-						else
-						{
-							currentSample = (short)((inStream.ReadByte() << 8) - 32768);
-							currentLocation = (float)Math.Min((this._WaveformDataStreamLength - 1), (currentLocation + sampleInterval));
-							inStreamFile.Seek(this._WaveformDataStreamOffset + (long)currentLocation, SeekOrigin.Begin);
-						}
-						samples.Add(currentSample);
+						//Somewhat arbitrary cap to how much oversampling I'll do.
+						sampleDensity = this._OversamplingRate;
 					}
-					samples.Sort();
-					outArray[i][0] = (short)samples[0];
-					outArray[i][1] = (short)samples[(samples.Count / 2)];
-					outArray[i][2] = (short)samples[samples.Count-1];
-				}
-			}
-			else
-			{
-				//Data drawing width is greater than the number of samples available, so I'll need to
-				//do some up sampling. The fastest way is to simply repeat samples until the quota is
-				//filled.
+					float sampleInterval = (float)sampleCount / (width * ((float)sampleCount / (float)width));
+					float sampleIntervalScalar = (float)sampleCount / (float)width;
+					float currentLocation = 0;
+					for (int i=0; i<width; i++)
+					{
+						currentLocation = i * sampleIntervalScalar;
+						inStreamFile.Seek(this._WaveformDataStreamOffset + (long)currentLocation * (this._WaveformDataStreamBitDepth / 8), SeekOrigin.Begin);
 
-				//data array position counter
-				float sampleInterval = (float)((float)sampleCount / (float)width);
-				float sampleCounter = 0;
-				short currentSample = 0;
+						//incremental progress indicator
+						this._Progress = progressInterval * i;
 
-				//prime the currentSample variable
-				if (this._WaveformDataStreamBitDepth == 16)
-				{
-					currentSample = inStream.ReadInt16();
+						ArrayList samples = new ArrayList();
+						for (int j=0; j<sampleDensity; j++)
+						{
+							short currentSample = 0;
+							if (this._WaveformDataStreamBitDepth == 16)
+							{
+								currentSample = inStream.ReadInt16();
+								currentLocation = (float)Math.Min((this._WaveformDataStreamLength - 2), (currentLocation + sampleInterval));
+								int positionCorrect = (int)(currentLocation * 2);
+								if ((positionCorrect % 2) == 1)
+								{
+									//ensure that this is NOT an odd number
+									positionCorrect++;
+								}
+								inStreamFile.Seek(this._WaveformDataStreamOffset + positionCorrect, SeekOrigin.Begin);
+							}
+							else
+							{
+								currentSample = (short)((inStream.ReadByte() << 8) - 32768);
+								currentLocation = (float)Math.Min((this._WaveformDataStreamLength - 1), (currentLocation + sampleInterval));
+								inStreamFile.Seek(this._WaveformDataStreamOffset + (long)currentLocation, SeekOrigin.Begin);
+							}
+							samples.Add(currentSample);
+						}
+						samples.Sort();
+						outArray[i][0] = (short)samples[0];
+						outArray[i][1] = (short)samples[(samples.Count / 2)];
+						outArray[i][2] = (short)samples[samples.Count-1];
+					}
 				}
 				else
 				{
-					currentSample = (short)((inStream.ReadByte() << 8) - 32768);
-				}
+					//Data drawing width is greater than the number of samples available, so I'll need to
+					//do some up sampling. The fastest way is to simply repeat samples until the quota is
+					//filled.
 
-				for (int i=0; i<width; i ++)
-				{
-					//incremental progress indicator
-					this._Progress = progressInterval * i;
+					//data array position counter
+					float sampleInterval = (float)((float)sampleCount / (float)width);
+					float sampleCounter = 0;
+					short currentSample = 0;
 
-					if (sampleCounter > 1)
+					//prime the currentSample variable
+					if (this._WaveformDataStreamBitDepth == 16)
 					{
-						//processed enough samples that I need to pull a new one.
-						if (this._WaveformDataStreamBitDepth == 16)
-						{
-							currentSample = inStream.ReadInt16();
-						}
-						else
-						{
-							currentSample = (short)((inStream.ReadByte() << 8) - 32768);
-						}
-						sampleCounter--;
+						currentSample = inStream.ReadInt16();
 					}
-					outArray[i][0] = currentSample;
-					outArray[i][1] = currentSample;
-					outArray[i][2] = currentSample;
-					sampleCounter += sampleInterval;
+					else
+					{
+						currentSample = (short)((inStream.ReadByte() << 8) - 32768);
+					}
+
+					for (int i=0; i<width; i ++)
+					{
+						//incremental progress indicator
+						this._Progress = progressInterval * i;
+
+						if (sampleCounter > 1)
+						{
+							//processed enough samples that I need to pull a new one.
+							if (this._WaveformDataStreamBitDepth == 16)
+							{
+								currentSample = inStream.ReadInt16();
+							}
+							else
+							{
+								currentSample = (short)((inStream.ReadByte() << 8) - 32768);
+							}
+							sampleCounter--;
+						}
+						outArray[i][0] = currentSample;
+						outArray[i][1] = currentSample;
+						outArray[i][2] = currentSample;
+						sampleCounter += sampleInterval;
+					}
 				}
 			}
-			inStream.Close();
+			finally
+			{
+				inStream.Close();
+			}
 
 			this._IsLoadingData = false;
 			return outArray;
@@ -665,7 +683,13 @@ namespace GarvoVo.DigitalAudio
 					g.DrawLine(p, top, bottom);
 				}
 			}
+			g.Dispose();
+			Image priorImage = imgDisplay.Image;
 			imgDisplay.Image = image;
+			if (priorImage != null)
+			{
+				priorImage.Dispose();
+			}
 		}
 
 		/// <summary>
