@@ -171,6 +171,7 @@ namespace TheSoundOfHerWings
             {
                 if (clip.ErrorOccurred)
                 {
+                    soundFile.Dispose();
                     throw new InvalidFileFormatException(clip.LastErrorMessage);
                 }
             }
