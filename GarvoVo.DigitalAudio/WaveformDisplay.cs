@@ -11,15 +11,7 @@ namespace GarvoVo.DigitalAudio
 	public class WaveformDisplay : System.Windows.Forms.Panel, GarvoVo.Shared.IProgress
 	{
 		/// <exclude/>
-		private GarvoVo.DigitalAudio.WaveformDisplay.WaveformClickedDelegate WaveformClickedEvent;
-		/// <exclude/>
-		public event GarvoVo.DigitalAudio.WaveformDisplay.WaveformClickedDelegate WaveformClicked
-		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			add { this.WaveformClickedEvent += value; }
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			remove { this.WaveformClickedEvent -= value; }
-		}
+		public event WaveformClickedDelegate WaveformClicked;
 
 
 		#region Properties
@@ -248,9 +240,9 @@ namespace GarvoVo.DigitalAudio
 
 		protected void ControlClicked(Object sender, System.EventArgs e)
 		{
-			if (WaveformClickedEvent != null)
+			if (WaveformClicked != null)
 			{
-				WaveformClickedEvent(this, e);
+				WaveformClicked(this, e);
 			}
 		}
 		#endregion
