@@ -304,7 +304,7 @@ namespace GarvoVo.DigitalAudio
 					continue;
 				}
 				outStream.WriteByte((byte)inByte);
-				this._IOPercent = (double)((double)byteCount / (double)waveformLength);
+				this._IOPercent = (double)byteCount / waveformLength;
 				byteCount++;
 			} while (!streamError);
 
@@ -333,8 +333,7 @@ namespace GarvoVo.DigitalAudio
 			//Open input stream
 			FileStream waveformOutFileStream = new FileStream(_TempFilePath, System.IO.FileMode.Append, System.IO.FileAccess.Write);
 			long byteCount = 0;
-			long waveformLength = 0;
-			waveformLength = _NumChannels * _NumSamplesPerChannel * (_BitsPerSample / 8);
+			long waveformLength = _NumChannels * _NumSamplesPerChannel * (_BitsPerSample / 8);
 
 			//Write to the stream
 			bool streamError = false;
@@ -347,7 +346,7 @@ namespace GarvoVo.DigitalAudio
 					continue;
 				}
 				waveformOutFileStream.WriteByte((byte)inByte);
-				this._IOPercent = (double)((double)byteCount / (double)waveformLength);
+				this._IOPercent = (double)byteCount / waveformLength;
 				byteCount++;
 			} while (!streamError);
 

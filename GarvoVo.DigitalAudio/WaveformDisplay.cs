@@ -425,7 +425,7 @@ namespace GarvoVo.DigitalAudio
 			
 			//up-sampling and down-sampling rates for counter
 			int upSampleRatio = this._WaveDataArrayWidth / this.Width;
-			float downSampleRatio = (float)this._WaveDataArrayWidth / (float)((float)this.Width * upSampleRatio);
+			float downSampleRatio = (float)this._WaveDataArrayWidth / ((float)this.Width * upSampleRatio);
 			for (int i=0; i<this.Width; i++)
 			{
 				//incremental progress indicator
@@ -449,7 +449,7 @@ namespace GarvoVo.DigitalAudio
 				medians.Sort();
 				maxes.Sort();
 				int yMin = centerY - (int)((short)mins[0] * yRatio);
-				int yMedian = centerY - (int)((short)medians[(int)((medians.Count - 1) / 2)] * yRatio);
+				int yMedian = centerY - (int)((short)medians[(medians.Count - 1) / 2] * yRatio);
 				int yMax = centerY - (int)((short)maxes[maxes.Count - 1] * yRatio);
 				Point thePoint = new Point(i, yMin);
 				Point thePointMedian = new Point(i, yMedian);
@@ -487,7 +487,7 @@ namespace GarvoVo.DigitalAudio
 					g.DrawLine(baseLinePenIntraframe, current, thePointMedian);
 					g.DrawLine(mp, current, thePointMedian);
 				}
-				current = new Point(thePointMedian.X, thePointMedian.Y);
+				current = thePointMedian;
 			}
 			this._Progress = 1;
 		}
@@ -557,7 +557,7 @@ namespace GarvoVo.DigitalAudio
 							if (this._WaveformDataStreamBitDepth == 16)
 							{
 								currentSample = inStream.ReadInt16();
-								currentLocation = (float)Math.Min((this._WaveformDataStreamLength - 2), (currentLocation + sampleInterval));
+								currentLocation = Math.Min((this._WaveformDataStreamLength - 2), (currentLocation + sampleInterval));
 								int positionCorrect = (int)(currentLocation * 2);
 								if ((positionCorrect % 2) == 1)
 								{
@@ -569,7 +569,7 @@ namespace GarvoVo.DigitalAudio
 							else
 							{
 								currentSample = (short)((inStream.ReadByte() << 8) - 32768);
-								currentLocation = (float)Math.Min((this._WaveformDataStreamLength - 1), (currentLocation + sampleInterval));
+								currentLocation = Math.Min((this._WaveformDataStreamLength - 1), (currentLocation + sampleInterval));
 								inStreamFile.Seek(this._WaveformDataStreamOffset + (long)currentLocation, SeekOrigin.Begin);
 							}
 							samples.Add(currentSample);
@@ -587,7 +587,7 @@ namespace GarvoVo.DigitalAudio
 					//filled.
 
 					//data array position counter
-					float sampleInterval = (float)((float)sampleCount / (float)width);
+					float sampleInterval = (float)sampleCount / width;
 					float sampleCounter = 0;
 					short currentSample = 0;
 

@@ -171,7 +171,6 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             _ParentSoundClipContainerFile = parentFile;
             _Offset = offset;
             _Length = length;
-            _IOPercent = 0;
             _IOPercent = 1.0;
         }
         

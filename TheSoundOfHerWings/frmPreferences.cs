@@ -315,7 +315,7 @@ namespace TheSoundOfHerWings
             int tmpValue = originalValue;
             try
             {
-                tmpValue = (int)ushort.Parse(source.Text.Trim());
+                tmpValue = ushort.Parse(source.Text.Trim());
             }
             catch(Exception ex)
             {
