@@ -294,19 +294,19 @@ namespace GarvoVo.DigitalAudio
 			long byteCount = 0;
 
 			//Write to the stream
-			bool streamError = false;
+			bool endOfData = false;
 			do
 			{
 				int inByte = waveformInFileStream.ReadByte();
 				if (inByte == -1)
 				{
-					streamError = true;
+					endOfData = true;
 					continue;
 				}
 				outStream.WriteByte((byte)inByte);
 				this._IOPercent = (double)byteCount / waveformLength;
 				byteCount++;
-			} while (!streamError);
+			} while (!endOfData);
 
 			//Close
 			waveformInFileStream.Close();
@@ -336,19 +336,19 @@ namespace GarvoVo.DigitalAudio
 			long waveformLength = _NumChannels * _NumSamplesPerChannel * (_BitsPerSample / 8);
 
 			//Write to the stream
-			bool streamError = false;
+			bool endOfData = false;
 			do
 			{
 				int inByte = inStream.ReadByte();
 				if (inByte == -1 || byteCount >= waveformLength)
 				{
-					streamError = true;
+					endOfData = true;
 					continue;
 				}
 				waveformOutFileStream.WriteByte((byte)inByte);
 				this._IOPercent = (double)byteCount / waveformLength;
 				byteCount++;
-			} while (!streamError);
+			} while (!endOfData);
 
 			//Pad the data out to an even number of bytes, as the chunk size counts
 			if (waveformLength % 2 == 1)

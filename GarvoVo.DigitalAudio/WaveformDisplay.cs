@@ -411,7 +411,7 @@ namespace GarvoVo.DigitalAudio
 			g.DrawLine(baseLinePen, baseLineLeft, baseLineRight);
 
 			Pen p = new Pen(this._WaveformColour);
-			Pen mp = new Pen(this._WaveformMedianColour);
+			Pen medianPen = new Pen(this._WaveformMedianColour);
 			Pen baseLinePenIntraframe = new Pen(this._WaveformColour, 3);
 			Point current = new Point(0,(this.Height / 2));
 			int centerY = this.Height / 2;
@@ -436,12 +436,12 @@ namespace GarvoVo.DigitalAudio
 				ArrayList maxes = new ArrayList();
 				for (int j=0; j<upSampleRatio; j++)
 				{
-					int range = Math.Min(this._WaveDataArrayWidth - 1, (int)absTimeCounter);
-					short currentMin = this._WaveformData[range][0];
+					int dataIndex = Math.Min(this._WaveDataArrayWidth - 1, (int)absTimeCounter);
+					short currentMin = this._WaveformData[dataIndex][0];
 					mins.Add(currentMin);
-					short currentMedian = this._WaveformData[range][1];
+					short currentMedian = this._WaveformData[dataIndex][1];
 					medians.Add(currentMedian);
-					short currentMax = this._WaveformData[range][2];
+					short currentMax = this._WaveformData[dataIndex][2];
 					maxes.Add(currentMax);
 					absTimeCounter += downSampleRatio;
 				}
@@ -451,7 +451,7 @@ namespace GarvoVo.DigitalAudio
 				int yMin = centerY - (int)((short)mins[0] * yRatio);
 				int yMedian = centerY - (int)((short)medians[(medians.Count - 1) / 2] * yRatio);
 				int yMax = centerY - (int)((short)maxes[maxes.Count - 1] * yRatio);
-				Point thePoint = new Point(i, yMin);
+				Point thePointMin = new Point(i, yMin);
 				Point thePointMedian = new Point(i, yMedian);
 				Point thePointMax = new Point(i, yMax);
 				bool interframe = true;
@@ -461,7 +461,7 @@ namespace GarvoVo.DigitalAudio
 				}
 				if (interframe)
 				{
-					g.DrawLine(mp, current, thePointMedian);
+					g.DrawLine(medianPen, current, thePointMedian);
 					if (this._UseGradientDrawMode)
 					{
 						if (thePointMax.Y != thePointMedian.Y)
@@ -470,22 +470,22 @@ namespace GarvoVo.DigitalAudio
 							Pen medianToMaxPen = new Pen(medianToMaxBrush);
 							g.DrawLine(medianToMaxPen, thePointMedian, thePointMax);
 						}
-						if (thePoint.Y != thePointMedian.Y)
+						if (thePointMin.Y != thePointMedian.Y)
 						{
-							LinearGradientBrush medianToMinBrush = new LinearGradientBrush(thePointMedian, thePoint, this._WaveformMedianColour, this._WaveformColour);
+							LinearGradientBrush medianToMinBrush = new LinearGradientBrush(thePointMedian, thePointMin, this._WaveformMedianColour, this._WaveformColour);
 							Pen medianToMinPen = new Pen(medianToMinBrush);
-							g.DrawLine(medianToMinPen, thePointMedian, thePoint);
+							g.DrawLine(medianToMinPen, thePointMedian, thePointMin);
 						}
 					}
 					else
 					{
-						g.DrawLine(p, thePoint, thePointMax);
+						g.DrawLine(p, thePointMin, thePointMax);
 					}
 				}
 				else
 				{
 					g.DrawLine(baseLinePenIntraframe, current, thePointMedian);
-					g.DrawLine(mp, current, thePointMedian);
+					g.DrawLine(medianPen, current, thePointMedian);
 				}
 				current = thePointMedian;
 			}
@@ -519,7 +519,7 @@ namespace GarvoVo.DigitalAudio
 				System.IO.FileMode.Open, 
 				System.IO.FileAccess.Read);
 			inStreamFile.Seek(this._WaveformDataStreamOffset, System.IO.SeekOrigin.Begin);
-			BinaryReader inStream = new BinaryReader(inStreamFile);
+			BinaryReader inReader = new BinaryReader(inStreamFile);
 
 			try
 			{
@@ -556,7 +556,7 @@ namespace GarvoVo.DigitalAudio
 							short currentSample = 0;
 							if (this._WaveformDataStreamBitDepth == 16)
 							{
-								currentSample = inStream.ReadInt16();
+								currentSample = inReader.ReadInt16();
 								currentLocation = Math.Min((this._WaveformDataStreamLength - 2), (currentLocation + sampleInterval));
 								int positionCorrect = (int)(currentLocation * 2);
 								if ((positionCorrect % 2) == 1)
@@ -568,7 +568,7 @@ namespace GarvoVo.DigitalAudio
 							}
 							else
 							{
-								currentSample = (short)((inStream.ReadByte() << 8) - 32768);
+								currentSample = (short)((inReader.ReadByte() << 8) - 32768);
 								currentLocation = Math.Min((this._WaveformDataStreamLength - 1), (currentLocation + sampleInterval));
 								inStreamFile.Seek(this._WaveformDataStreamOffset + (long)currentLocation, SeekOrigin.Begin);
 							}
@@ -594,11 +594,11 @@ namespace GarvoVo.DigitalAudio
 					//prime the currentSample variable
 					if (this._WaveformDataStreamBitDepth == 16)
 					{
-						currentSample = inStream.ReadInt16();
+						currentSample = inReader.ReadInt16();
 					}
 					else
 					{
-						currentSample = (short)((inStream.ReadByte() << 8) - 32768);
+						currentSample = (short)((inReader.ReadByte() << 8) - 32768);
 					}
 
 					for (int i=0; i<width; i ++)
@@ -611,11 +611,11 @@ namespace GarvoVo.DigitalAudio
 							//processed enough samples that I need to pull a new one.
 							if (this._WaveformDataStreamBitDepth == 16)
 							{
-								currentSample = inStream.ReadInt16();
+								currentSample = inReader.ReadInt16();
 							}
 							else
 							{
-								currentSample = (short)((inStream.ReadByte() << 8) - 32768);
+								currentSample = (short)((inReader.ReadByte() << 8) - 32768);
 							}
 							sampleCounter--;
 						}
@@ -628,7 +628,7 @@ namespace GarvoVo.DigitalAudio
 			}
 			finally
 			{
-				inStream.Close();
+				inReader.Close();
 			}
 
 			this._IsLoadingData = false;

@@ -35,7 +35,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             ArrayList clipsFound = new ArrayList();
             bool eof = false;
 
-            ScanState s = ScanState.LookingForFirstClip;
+            ScanState state = ScanState.LookingForFirstClip;
             int byteRead;
 
             do{
@@ -47,14 +47,14 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                     eof = true;
                 }
                 else{
-                    switch (s)
+                    switch (state)
                     {
                     case ScanState.LookingForFirstClip:
                         // Skip zeroes until we reach the first non-zero byte.
                         if(byteRead != 0){
                             // The clip data begins here.
                             dataStartsAt = numDataBytes;
-                            s = ScanState.LookingForBeginningOfZeroes;
+                            state = ScanState.LookingForBeginningOfZeroes;
                         }
                         break;
                     case ScanState.LookingForBeginningOfZeroes:
@@ -62,7 +62,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                         if(byteRead == 0){
                             consecutiveZeroes = 0;
                             zeroBytesFoundAt = numDataBytes;
-                            s = ScanState.LookingForEndOfZeroes;
+                            state = ScanState.LookingForEndOfZeroes;
                         }
                         break;
                     case ScanState.LookingForEndOfZeroes:
@@ -71,7 +71,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                             consecutiveZeroes++;
                         }
                         else{
-                            s = ScanState.FoundZeroes;
+                            state = ScanState.FoundZeroes;
                             // The byte that ends the zeroes is where the next clip begins
                             goto case ScanState.FoundZeroes;
                         }
@@ -81,7 +81,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                         if(consecutiveZeroes < _ZeroByteThreshold){
                             // Hmmmm, not a very long run of zeroes.  Keep moving.
                             consecutiveZeroes = 0;
-                            s = ScanState.LookingForBeginningOfZeroes;
+                            state = ScanState.LookingForBeginningOfZeroes;
                         }
                         else{
                             long clipLength = zeroBytesFoundAt + consecutiveZeroes - dataStartsAt + 1; // we include the first zero
@@ -103,7 +103,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                                 }
                             }
                             consecutiveZeroes = 0;
-                            s = ScanState.LookingForBeginningOfZeroes;
+                            state = ScanState.LookingForBeginningOfZeroes;
                         }
                         break;
                     }
@@ -116,7 +116,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
 
             inputFile.Close();
 
-            if(s == ScanState.LookingForBeginningOfZeroes){
+            if(state == ScanState.LookingForBeginningOfZeroes){
                 // There was a clip at the end of the file but we never detected the zeroes
                 // at the end of the clip.  We still consider this the end of a clip, so we'll
                 // just fudge the values.
@@ -127,10 +127,10 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                     zeroBytesFoundAt++;
                 }
 
-                s = ScanState.LookingForEndOfZeroes;
+                state = ScanState.LookingForEndOfZeroes;
             }
 
-            if(s == ScanState.LookingForEndOfZeroes){
+            if(state == ScanState.LookingForEndOfZeroes){
                 // There was a clip at the end of the file.  Add it.
                 long clipLength = zeroBytesFoundAt - dataStartsAt;
                 if(clipLength > _ClipLengthThreshold){

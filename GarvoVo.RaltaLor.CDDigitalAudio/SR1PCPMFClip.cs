@@ -22,14 +22,14 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             uint numSamplesPerChannel = (uint)((_Length/2)/_NumChannels); // 2 bytes/16 bits per sample
             FileStream inputFile = new FileStream(_ParentSoundClipContainerFile.Path, FileMode.Open, FileAccess.Read);
             inputFile.Seek(_Offset, SeekOrigin.Begin);
-            BinaryReader ip = new BinaryReader(inputFile);
+            BinaryReader inputReader = new BinaryReader(inputFile);
 
             // Read loop points
-            long loopStart = ip.ReadUInt32();
-            long loopEnd = ip.ReadUInt32();
+            long loopStart = inputReader.ReadUInt32();
+            long loopEnd = inputReader.ReadUInt32();
             if(loopStart > 0 || loopEnd > 0){
-                LoopPoint l = new LoopPoint(loopStart, loopEnd);
-                _LoopPoints = new LoopPoint[]{l};
+                LoopPoint loopPoint = new LoopPoint(loopStart, loopEnd);
+                _LoopPoints = new LoopPoint[]{loopPoint};
             }
 
             _WAVFile = new WAVFile(_NumChannels, _SampleRate, _BitDepth, numSamplesPerChannel);

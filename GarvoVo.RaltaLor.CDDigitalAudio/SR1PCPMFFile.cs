@@ -24,25 +24,25 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             // chop off extension
             string fileName = fileNameAndExt.LastIndexOf('.') < 0 ? fileNameAndExt : fileNameAndExt.Substring(0,fileNameAndExt.LastIndexOf('.'));
 
-            BinaryReader ip = new BinaryReader(inputFile);
+            BinaryReader inputReader = new BinaryReader(inputFile);
 
             try{
                 // Header
-                uint fileHeader = ip.ReadUInt32();
+                uint fileHeader = inputReader.ReadUInt32();
                 if(fileHeader != 1632652614u){
                     throw new InvalidFileFormatException("The file does not have the 'FMPa' header");
                 }
                 // unknown
-                ip.ReadUInt32();
+                inputReader.ReadUInt32();
                 // number of files
-                uint declaredFiles = ip.ReadUInt32();
+                uint declaredFiles = inputReader.ReadUInt32();
                 // each clip needs at least its 8-byte extra header after the 0x10-byte file header
                 if(declaredFiles > (inputFileSize - 0x10) / 8){
                     throw new InvalidFileFormatException("The file is too short for the number of clips in its header");
                 }
                 int numFiles = (int)declaredFiles;
                 // unknown
-                ip.ReadUInt32();
+                inputReader.ReadUInt32();
 
                 // Data starts at 0x10
                 offsetInInput = 0x10;
@@ -55,8 +55,8 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
                     offsetInInputOfNextFile += 0x14;
                     inputFile.Seek(offsetInInputOfNextFile, SeekOrigin.Begin);
                     // Check the extra header
-                    long nextFileLength = ip.ReadUInt32() - 4; // -4 means ignore the first four bytes we just read
-                    uint sampleRate = ip.ReadUInt32();
+                    long nextFileLength = inputReader.ReadUInt32() - 4; // -4 means ignore the first four bytes we just read
+                    uint sampleRate = inputReader.ReadUInt32();
                     offsetInInput = inputFile.Position;
                     _SoundClips[i] = new SR1PCPMFClip(fileName + string.Format("-{0:0000}",i), this, offsetInInput, nextFileLength, sampleRate);
                     offsetInInputOfNextFile = offsetInInput + nextFileLength;
@@ -64,7 +64,7 @@ namespace GarvoVo.RaltaLor.CDDigitalAudio{
             }
             finally{
                 // Close the input and output files
-                ip.Close();
+                inputReader.Close();
                 inputFile.Close();
             }
 

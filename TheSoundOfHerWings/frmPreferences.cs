@@ -333,14 +333,14 @@ namespace TheSoundOfHerWings
 
         protected void SetupColourSchemes()
         {
-            ColourScheme amberConsole = new ColourScheme();
-            amberConsole.Name = "80s Pink/White";
-            amberConsole.BackgroundColour = unchecked((int)0xFF808080);
-            amberConsole.GridColour = unchecked((int)0x80404040);
-            amberConsole.XAxisColour = unchecked((int)0x40DCDCDC);
-            amberConsole.WaveformColour = unchecked((int)0x80FF009C);
-            amberConsole.WaveformMedianColour = unchecked((int)0xBEFFFFFF);
-            amberConsole.CursorColour = unchecked((int)0x80FF009C);
+            ColourScheme pinkWhite = new ColourScheme();
+            pinkWhite.Name = "80s Pink/White";
+            pinkWhite.BackgroundColour = unchecked((int)0xFF808080);
+            pinkWhite.GridColour = unchecked((int)0x80404040);
+            pinkWhite.XAxisColour = unchecked((int)0x40DCDCDC);
+            pinkWhite.WaveformColour = unchecked((int)0x80FF009C);
+            pinkWhite.WaveformMedianColour = unchecked((int)0xBEFFFFFF);
+            pinkWhite.CursorColour = unchecked((int)0x80FF009C);
 
             ColourScheme amplifiedReaver = new ColourScheme();
             amplifiedReaver.Name = "Amplified Reaver";
@@ -522,14 +522,14 @@ namespace TheSoundOfHerWings
             yellowRed.WaveformMedianColour = unchecked((int)0xBEFFFF00);
             yellowRed.CursorColour = unchecked((int)0x80FF0000);
 
-            this._PresetSchemes = new ColourScheme[] { amberConsole, amplifiedReaver, bloodRed, cockroach, cottonCandy,
+            this._PresetSchemes = new ColourScheme[] { pinkWhite, amplifiedReaver, bloodRed, cockroach, cottonCandy,
                 darkReaver, green, greenBlack, greenBlue, greenDarkPurple, greenPurple, gunmetal, wrensHair,
                 standard, redDarkPurple, redPurple, steelBlue, whiteBlack, whiteBlue, yellowGreen, yellowRed };
 
             this.ddColourScheme.Items.Clear(); 
-            foreach(ColourScheme oPS in this._PresetSchemes)
+            foreach(ColourScheme scheme in this._PresetSchemes)
             {
-                this.ddColourScheme.Items.Add(oPS.Name);
+                this.ddColourScheme.Items.Add(scheme.Name);
             }
         }
 
