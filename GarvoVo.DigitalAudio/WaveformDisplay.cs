@@ -249,7 +249,7 @@ namespace GarvoVo.DigitalAudio
 		
 		#region Routines
 		//Clears the control and sets it from a file
-		public void SetStream(string inStreamPath, int sampleRate, int bitDepth, long startOffset, long numSamplesInStream)
+		public void SetStream(string inStreamPath, int sampleRate, int bitDepth, long startOffset, long numBytesInStream)
 		{
 			switch (bitDepth)
 			{
@@ -261,7 +261,7 @@ namespace GarvoVo.DigitalAudio
 					this._WaveformDataStreamSampleRate = sampleRate;
 					this._WaveformDataStreamBitDepth = bitDepth;
 					this._WaveformDataStreamOffset = startOffset;
-					this._WaveformDataStreamLength = numSamplesInStream;
+					this._WaveformDataStreamLength = numBytesInStream;
 					this._WaveformData = null;
 					this.CreateWaveformImageThreaded();
 					break;
